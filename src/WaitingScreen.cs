@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Type used for the overlay created by UIManager.ShowWaitingScreen.
+/// </summary>
+public class WaitingScreen : WindowUI {
+    
+}

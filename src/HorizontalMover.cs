@@ -17,7 +17,7 @@ public class HorizontalMover : GenericInteractive {
     public float maxX = 0.5f;
     public float timeAnim = 3f;
     public float timeAnimRndBias = 1f;
-    public readonly Mode mode = Mode.HorizontalMove;
+    public readonly ShelfObject.Mode mode = ShelfObject.Mode.HorizontalMove;
     
     public override void Init() {
         body = GetComponent<Rigidbody>();

@@ -8,7 +8,7 @@ using Zenject;
 /// <summary>
 /// Screen with purchase texts; the two format strings take the price as {0}.
 /// </summary>
-public class VipReminderScreen {
+public class VipReminderScreen : WindowUI {
 
     [SerializeField]
     Text subscribeBtnSubText;

@@ -1,0 +1,9 @@
+/// <summary>
+/// How a bottle is unlocked in the shop.
+/// </summary>
+public enum EBottleGroupType {
+    Unknown,
+    ForCurrency,
+    ForAds,
+    Premium
+}

@@ -1,0 +1,9 @@
+public enum EScreenType {
+    MainMenuScreen,
+    ShopScreen,
+    GameOverScreen,
+    SecondChanceScreen,
+    VipScreen,
+    GdprScreen,
+    WaitingScreen
+}

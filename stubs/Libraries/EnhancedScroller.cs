@@ -63,7 +63,21 @@ namespace EnhancedUI.EnhancedScroller
         Transform container;
         int numberOfCells;
 
-        public IEnhancedScrollerDelegate Delegate { get; set; }
+        IEnhancedScrollerDelegate scrollerDelegate;
+        bool reloadNeeded;
+
+        // Setting the delegate reloads the data on the scroller's next update, as the library does.
+        public IEnhancedScrollerDelegate Delegate
+        {
+            get => scrollerDelegate;
+            set { scrollerDelegate = value; reloadNeeded = true; }
+        }
+
+        void Update()
+        {
+            if (reloadNeeded)
+                ReloadData();
+        }
 
         // The data index of the page now shown.
         public int CurrentDataIndex { get; private set; }
@@ -72,6 +86,7 @@ namespace EnhancedUI.EnhancedScroller
         // Starts again at the first page.
         public void ReloadData()
         {
+            reloadNeeded = false;
             foreach (var cell in active)
             {
                 if (cell.view == null)

@@ -42,13 +42,25 @@ namespace UnityEngine {
             return go;
         }
 
-        static void CopyFields(object src, object dst, Dictionary<object, object> map) {
-            for (var type = src.GetType(); type != null && type != typeof(Object); type = type.BaseType) {
-                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !Serializable(f.FieldType)) continue;
-                    f.SetValue(dst, CopyValue(f.GetValue(src), map));
-                }
+        /// <summary>As Unity's serializer leaves them: no serialized string, list, array, event or
+        /// serializable class is null.</summary>
+        internal static void InitSerialized(object obj) {
+            foreach (var f in SerializedFields(obj.GetType())) {
+                if (f.GetValue(obj) != null || typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsValueType) continue;
+                var t = f.FieldType;
+                f.SetValue(obj, t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t, true));
             }
+        }
+
+        static IEnumerable<FieldInfo> SerializedFields(Type type) {
+            for (; type != null && type != typeof(Object); type = type.BaseType)
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType))
+                        yield return f;
+        }
+
+        static void CopyFields(object src, object dst, Dictionary<object, object> map) {
+            foreach (var f in SerializedFields(src.GetType())) f.SetValue(dst, CopyValue(f.GetValue(src), map));
         }
 
         static bool Serializable(Type t) =>

@@ -54,6 +54,8 @@ namespace UnityEngine {
         }
 
         public static void Step() {
+            // What the start did between frames ended with the frame before.
+            ProcessDestroyed();
             Time.deltaTime = FrameTime;
             Time.time += FrameTime;
             Time.frameCount++;

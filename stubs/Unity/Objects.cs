@@ -92,6 +92,7 @@ namespace UnityEngine {
                 return rt;
             }
             var c = (Component)Activator.CreateInstance(type);
+            Cloner.InitSerialized(c);
             Attach(c);
             if (Host.loaded && InScene && activeInHierarchy && c is MonoBehaviour mb) Host.Activate(mb);
             return c;

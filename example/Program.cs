@@ -81,12 +81,14 @@ public static class Program {
         return true;
     }
 
-    /// <summary>The active texts and buttons, the bottle's place and state, and the gems.</summary>
+    /// <summary>The active texts, icons and buttons, the bottle's place and state, and the gems.</summary>
     static void PrintScreen(TextWriter output) {
         output.WriteLine("--- screen at " + Time.time.ToString("F2", CultureInfo.InvariantCulture) + "s");
         foreach (var go in Host.ActiveObjects().Where(Visible)) {
             var text = go.GetComponent<Text>();
             if (text != null && text.text.Length > 0) output.WriteLine("text " + go.name + ": " + text.text.Replace("\n", " | "));
+            var image = go.GetComponent<Image>();
+            if (image != null && image.sprite != null) output.WriteLine("image " + go.name + ": " + image.sprite.name);
             var button = go.GetComponent<Button>();
             if (button != null) output.WriteLine("button " + go.name + (button.interactable ? "" : " (disabled)"));
         }

@@ -555,7 +555,8 @@ public static class SceneBuilder {
         return Prefab(room);
     }
 
-    /// <summary>A toaster launches its toasts when the bottle lands by it; a toast kicks the bottle up again.</summary>
+    /// <summary>A toaster launches its toasts when the bottle lands by it; further on, a toaster
+    /// kicks the bottle up again as it lands.</summary>
     static RoomDef ToasterRoom() {
         var room = Room("ToasterRoom", 12, 1);
         var t = room.transform;
@@ -568,13 +569,13 @@ public static class SceneBuilder {
             var body = toast.AddComponent<Rigidbody>();
             body.isKinematic = true;
             Box(toast, 0, 0, 0.2f, 0.3f);
-            var kick = Obj("ToastKick", toast.transform);
-            kick.tag = "Toaster";
-            Box(kick, 0, 0, 0.3f, 0.4f, true);
             Add<RoomObjectResetter>(toast, "resetPosition", true, "resetRotation", true, "resetRigidbody", true, "thisRigidbody", body);
             return body;
         }
-        Add<RoomToaster>(toaster, "firstToast", Toast("Toast1", -0.1f), "secondToast", Toast("Toast2", 0.1f));
+        Add<RoomToaster>(toaster, "firstToast", Toast("Toast1", -0.7f), "secondToast", Toast("Toast2", -0.5f));
+        var kicker = Obj("KickingToaster", t, 5.75f);
+        kicker.tag = "Toaster";
+        Box(kicker, 0, 0.2f, 0.4f, 0.4f, true);
         return Prefab(room);
     }
 

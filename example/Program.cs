@@ -89,6 +89,7 @@ public static class Program {
             if (text != null && text.text.Length > 0) output.WriteLine("text " + go.name + ": " + text.text.Replace("\n", " | "));
             var image = go.GetComponent<Image>();
             if (image != null && image.sprite != null) output.WriteLine("image " + go.name + ": " + image.sprite.name);
+            if (image != null && image.fillAmount < 1f) output.WriteLine("image " + go.name + " filled " + image.fillAmount.ToString("F2", CultureInfo.InvariantCulture));
             var button = go.GetComponent<Button>();
             if (button != null) output.WriteLine("button " + go.name + (button.interactable ? "" : " (disabled)"));
         }
@@ -96,7 +97,7 @@ public static class Program {
         if (bottle != null) {
             var p = bottle.transform.position;
             output.WriteLine(string.Format(CultureInfo.InvariantCulture, "bottle at ({0:F2}, {1:F2}) {2}, turned {3:F0} degrees",
-                p.x, p.y, bottle.IsInAir ? "in the air" : "standing", bottle.FlipAngle));
+                Math.Round(p.x, 2) + 0.0, Math.Round(p.y, 2) + 0.0, bottle.IsInAir ? "in the air" : "standing", bottle.FlipAngle));
         }
         output.WriteLine("gems: " + GameData.Instance.Gems);
         output.WriteLine("---");

@@ -108,19 +108,6 @@ namespace DG.Tweening
                 KillNow();
         }
 
-        internal void Finish()
-        {
-            if (!started)
-            {
-                started = true;
-                Startup();
-            }
-            completedLoops = loops == -1 ? completedLoops + 1 : loops;
-            ApplyEnd();
-            completed = true;
-            Invoke(onComplete);
-        }
-
         void ApplyEnd()
         {
             elapsed = duration;
@@ -288,23 +275,16 @@ namespace DG.Tweening
     public static class TweenExtensions
     {
         // Safe on a null tween: logs and returns. Killing an already killed tween does nothing.
-        public static void Kill(this Tween t, bool complete = false)
+        public static void Kill(this Tween t)
         {
             if (t == null)
             {
                 Debug.LogWarning("[DOTween] Kill called on a null tween");
                 return;
             }
-            if (!t.active)
-                return;
-            if (complete && !t.completed)
-                t.Finish();
-            t.KillNow();
+            if (t.active)
+                t.KillNow();
         }
-
-        public static bool IsActive(this Tween t) => t != null && t.active;
-
-        public static bool IsComplete(this Tween t) => t != null && t.completed;
     }
 
     public static class ShortcutExtensions

@@ -35,8 +35,6 @@ namespace DarkTonic.MasterAudio
 
         public static bool IsPlaying(string soundName) => playing.Exists(p => p.sound == soundName);
 
-        public static bool IsPlaying(string soundName, Transform source)
-            => playing.Exists(p => p.sound == soundName && p.source == source);
 
         void Awake()
         {

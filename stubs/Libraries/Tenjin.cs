@@ -6,10 +6,6 @@ using UnityEngine;
 
 public class BaseTenjin
 {
-    internal BaseTenjin(string apiKey) => ApiKey = apiKey;
-
-    public string ApiKey { get; }
-
     // Tenjin collects unless the app opts out.
     public bool OptedIn { get; private set; } = true;
 
@@ -48,7 +44,7 @@ public static class Tenjin
         apiKey = apiKey ?? "";
         if (!instances.TryGetValue(apiKey, out var instance))
         {
-            instance = new BaseTenjin(apiKey);
+            instance = new BaseTenjin();
             instances[apiKey] = instance;
         }
         return instance;

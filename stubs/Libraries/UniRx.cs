@@ -1,5 +1,5 @@
 // Stand-in for UniRx: Observable.Timer over the engine stand-in's game time (Host.Ticked),
-// Subscribe with an Action, ReactiveProperty<T>, Subject<T> and AsObservable.
+// Subscribe with an Action, ReactiveProperty<T>, and Subject<T>.
 // Written from the callers in src/ and the library's public docs; built on System.IObservable<T>.
 using System;
 using System.Collections.Generic;
@@ -14,9 +14,6 @@ namespace UniRx
 
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext)
             => source.Subscribe(new ActionObserver<T>(onNext));
-
-        // Hides the source's own type (e.g. a Subject) behind a plain observable.
-        public static IObservable<T> AsObservable<T>(this IObservable<T> source) => new HiddenObservable<T>(source);
     }
 
     internal sealed class ActionObserver<T> : IObserver<T>
@@ -31,15 +28,6 @@ namespace UniRx
         public void OnError(Exception error) => throw error;
 
         public void OnCompleted() { }
-    }
-
-    internal sealed class HiddenObservable<T> : IObservable<T>
-    {
-        readonly IObservable<T> source;
-
-        public HiddenObservable(IObservable<T> source) => this.source = source;
-
-        public IDisposable Subscribe(IObserver<T> observer) => source.Subscribe(observer);
     }
 
     internal sealed class Disposer : IDisposable
@@ -166,10 +154,6 @@ namespace UniRx
         readonly List<IObserver<T>> observers = new List<IObserver<T>>();
         T value;
 
-        public ReactiveProperty() { }
-
-        public ReactiveProperty(T initialValue) => value = initialValue;
-
         // Subscribers hear only real changes.
         public T Value
         {
@@ -191,7 +175,5 @@ namespace UniRx
             observer.OnNext(value);
             return new Disposer(() => observers.Remove(observer));
         }
-
-        public override string ToString() => value == null ? "(null)" : value.ToString();
     }
 }

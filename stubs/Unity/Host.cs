@@ -198,7 +198,6 @@ namespace UnityEngine {
 
     public class YieldInstruction { }
     public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
     public class WaitForSeconds : YieldInstruction {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
@@ -206,8 +205,6 @@ namespace UnityEngine {
 
     public sealed class Coroutine : YieldInstruction {
         readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
-        internal readonly string methodName;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         float resumeAt;
         Coroutine waitingFor;
@@ -215,8 +212,6 @@ namespace UnityEngine {
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
             this.owner = owner;
-            this.routine = routine;
-            methodName = routine.GetType().Name.Split('>')[0].TrimStart('<');
             stack.Push(routine);
         }
 

@@ -130,11 +130,6 @@ namespace UnityEngine {
                 foreach (var g in child.gameObject.Walk()) yield return g;
         }
 
-        /// <summary>Calls the named method on every component that has it, as GameObject.SendMessage does.</summary>
-        public void SendMessage(string methodName, object value = null) {
-            foreach (var c in components.ToArray()) Host.Send(c, methodName, value, value != null);
-        }
-
         public static GameObject Find(string name) => Host.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
     }
 
@@ -150,7 +145,6 @@ namespace UnityEngine {
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
         public override string ToString() => owner?.name + " (" + GetType().Name + ")";
     }
 
@@ -192,10 +186,6 @@ namespace UnityEngine {
         }
 
         public void StopCoroutine(Coroutine co) { if (co != null) { co.done = true; coroutines.Remove(co); } }
-        public void StopCoroutine(IEnumerator routine) => StopCoroutine(coroutines.Find(c => c.routine == routine));
-        public void StopCoroutine(string methodName) {
-            foreach (var c in coroutines.Where(c => c.methodName == methodName).ToList()) StopCoroutine(c);
-        }
         public void StopAllCoroutines() {
             foreach (var c in coroutines) c.done = true;
             coroutines.Clear();
@@ -238,7 +228,6 @@ namespace UnityEngine {
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 
@@ -261,8 +250,6 @@ namespace UnityEngine {
                 if (wasActive) Host.DeactivateTree(gameObject); else Host.ActivateTree(gameObject);
             }
         }
-
-        public int GetSiblingIndex() => parentValue == null ? 0 : parentValue.children.IndexOf(this);
 
         public void SetSiblingIndex(int index) {
             if (parentValue == null) return;

@@ -67,8 +67,6 @@ namespace UnityEngine {
 
     public struct Bounds {
         public Vector3 min, max;
-        public Vector3 center => (min + max) / 2f;
-        public Vector3 size => max - min;
     }
 
     public class Collision {
@@ -88,8 +86,6 @@ namespace UnityEngine {
         public static void IgnoreLayerCollision(int a, int b, bool ignore = true) {
             if (ignore) { ignoredLayers.Add((a, b)); ignoredLayers.Add((b, a)); } else { ignoredLayers.Remove((a, b)); ignoredLayers.Remove((b, a)); }
         }
-
-        public static bool GetIgnoreLayerCollision(int a, int b) => ignoredLayers.Contains((a, b));
 
         internal static void Simulate(float dt) {
             var colliders = Host.ActiveObjects().SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled).ToList();

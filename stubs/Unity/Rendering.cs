@@ -23,7 +23,6 @@ namespace UnityEngine {
         }
 
         public void SetTrigger(int id) => SetTrigger(names.TryGetValue(id, out var n) ? n : id.ToString());
-        public void ResetTrigger(string name) => pendingTriggers.Remove(name);
 
         /// <summary>One step of the state machine: the pending triggers are used.</summary>
         public void Update(float deltaTime) => pendingTriggers.Clear();
@@ -36,7 +35,6 @@ namespace UnityEngine {
 
         readonly List<Particle> particles = new List<Particle>();
         public bool isPlaying { get; private set; }
-        public int particleCount => particles.Count;
 
         public void Play() {
             isPlaying = true;

@@ -18,13 +18,11 @@ namespace UnityEngine.Events {
             return copy;
         }
 
-        public void RemoveAllListeners() => listeners.Clear();
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase {
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke() {
             foreach (UnityAction l in listeners.ToList()) l();
         }
@@ -33,7 +31,6 @@ namespace UnityEngine.Events {
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase {
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void Invoke(T0 arg) {
             foreach (UnityAction<T0> l in listeners.ToList()) l(arg);
         }

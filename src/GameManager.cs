@@ -99,15 +99,12 @@ public class GameManager : MonoBehaviour {
 
     public void LevelNext() {
         GameData.Instance.CurrentLevel++;
-        GameData.Instance.GamesPlayed++;
         GameData.Instance.Save();
         PrepareLevel();
         SetState(State.MainMenu);
     }
 
     public void LevelRestart() {
-        GameData.Instance.GamesPlayed++;
-        GameData.Instance.Save();
         PrepareLevel();
         StartGame();
     }

@@ -290,8 +290,11 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+            => On(target, DOTween.To(() => target.localScale, v => target.localScale = v, endValue, duration));
+
+        // A tween on a Unity object stops when the object is destroyed.
+        internal static Tweener On(UnityEngine.Object target, Tweener tween)
         {
-            var tween = DOTween.To(() => target.localScale, v => target.localScale = v, endValue, duration);
             tween.target = target;
             tween.hasTarget = true;
             return tween;
@@ -301,12 +304,7 @@ namespace DG.Tweening
     public static class DOTweenModuleUI
     {
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)
-        {
-            var tween = DOTween.To(() => target.sizeDelta, v => target.sizeDelta = v, endValue, duration);
-            tween.target = target;
-            tween.hasTarget = true;
-            return tween;
-        }
+            => ShortcutExtensions.On(target, DOTween.To(() => target.sizeDelta, v => target.sizeDelta = v, endValue, duration));
     }
 
     // The inspector-made animation component, kept as play state only: it animates nothing itself.

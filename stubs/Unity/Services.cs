@@ -16,7 +16,7 @@ namespace UnityEngine {
         public static void LogFormat(string format, params object[] args) => Out.WriteLine(string.Format(format, args));
         public static void LogWarning(object message) => Out.WriteLine("Warning: " + message);
         public static void LogError(object message) => Out.WriteLine("Error: " + message);
-        public static void LogException(Exception e) => Out.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message + (Environment.GetEnvironmentVariable("STACK") != null ? e.StackTrace : ""));
+        public static void LogException(Exception e) => Out.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message);
     }
 
     public static class Application {

@@ -471,8 +471,7 @@ public static class SceneBuilder {
         return room;
     }
 
-    /// <summary>The first save point stands at the spawn point, so a bottle that has moved is always
-    /// past one when the level is revived.</summary>
+    /// <summary>A revive behind the first save point returns to the room's spawn point.</summary>
     static Transform[] SavePoints(RoomDef room, params float[] xs) {
         var points = new Transform[xs.Length];
         for (int i = 0; i < xs.Length; i++) points[i] = Obj("SavePoint" + (i + 1), room.transform, xs[i]).transform;
@@ -484,7 +483,7 @@ public static class SceneBuilder {
     static RoomDef PropsRoom() {
         var room = Room("PropsRoom", 26, 1);
         var t = room.transform;
-        SavePoints(room, 1f, 8.2f, 17.5f);
+        SavePoints(room, 8.2f, 17.5f);
         Floor(t, "Floor", -0.5f, 2.2f);
 
         var lampFloor = Floor(t, "LampFloor", 2.2f, 4.6f);
@@ -540,7 +539,7 @@ public static class SceneBuilder {
     /// <summary>The second level: a gap that a single jump falls into.</summary>
     static RoomDef GapRoom() {
         var room = Room("GapRoom", 16, 1);
-        SavePoints(room, 1f, 8f);
+        SavePoints(room, 8f);
         Floor(room.transform, "Floor", -0.5f, 4.6f);
         Floor(room.transform, "FarFloor", 7f, 16f);
         room.finishPos = Obj("FinishPos", room.transform, 12f).transform;

@@ -17,11 +17,8 @@ public class DeskFanBlow : MonoBehaviour {
     [SerializeField]
     private float blowPower = 10f;
 
-    private void Start() {
-        MasterAudio.PlaySound3DAtTransformAndForget("ventilator", transform);
-    }
-
     private void OnEnable() {
+        MasterAudio.PlaySound3DAtTransformAndForget("ventilator", transform);
         windBlowParticles.Play();
     }
 

@@ -66,6 +66,7 @@ public class DynamicBuyItemListView : EnhancedScrollerCellView
         {
             Destroy(modelObj);
             modelObj = null;
+            Destroy(modelMat);
             modelMat = null;
         }
 

@@ -186,7 +186,7 @@ public class DynamicBuyItemsListPanel : MonoBehaviour, IEnhancedScrollerDelegate
         
         // Reload before jumping or resetting state so the cells reflect the new data.
         scroller.ReloadData();
-        // One-shot flag: cleared and saved before the jump so the premium page is forced only
+        // One-shot flag: cleared and saved before the jump so the last page is forced only
         // once.
         if (GameData.Instance.IsNeedShowShopVip)
         {
@@ -213,12 +213,13 @@ public class DynamicBuyItemsListPanel : MonoBehaviour, IEnhancedScrollerDelegate
     {
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
-        // Jumps to data index 3, which must exist in curItemsData for the jump to land.
-        scroller.JumpToDataIndex(3, 0.5f, 0.5f, false, EnhancedScroller.TweenType.easeOutSine, 0.5f);
-        currentCellIndsex = 3;
+        // Jumps to the last page built; the premium list is not among the pages.
+        int lastIndex = curItemsData.Count - 1;
+        scroller.JumpToDataIndex(lastIndex, 0.5f, 0.5f, false, EnhancedScroller.TweenType.easeOutSine, 0.5f);
+        currentCellIndsex = lastIndex;
         UpdatePageDots();
-        UpdateTitle(EBottleGroupType.Premium);
-        if (onScrolled != null) onScrolled(EBottleGroupType.Premium);
+        UpdateTitle(curItemsData[lastIndex].bottleGroupType);
+        if (onScrolled != null) onScrolled(curItemsData[lastIndex].bottleGroupType);
     }
     
     /// <summary>

@@ -38,8 +38,12 @@ public class GameOverUI : WindowUI, IPointerClickHandler {
         	jo.Call("isVideo");
 		});
 
-		// Subscribed once and never removed, so the label keeps updating while hidden.
+		// Subscribed once and removed at destroy, so the label keeps updating while hidden.
 		GameData.Instance.OnChangeGems += OnChangeGems;
+	}
+
+	private void OnDestroy() {
+		GameData.Instance.OnChangeGems -= OnChangeGems;
 	}
 
 	private void OnChangeGems(int gems) {

@@ -41,7 +41,7 @@ public class HorizontalMover : GenericInteractive {
             .OnUpdate(delegate {
                 // Offsets from the parent's current position each update, so the path follows a
                 // moving parent.
-                body.MovePosition(transform.parent.position + new Vector3(localX, 0f, 0f));
+                body.MovePosition(transform.parent.position + new Vector3(localX, initLocalPos.y, initLocalPos.z));
             });
     }
 

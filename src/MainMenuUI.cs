@@ -150,6 +150,10 @@ public class MainMenuUI : WindowUI {
         UIManager.HideWaitingScreen();
     }    
 
+    private void OnDestroy() {
+        GameData.Instance.OnChangeGems -= OnChangeGems;
+    }
+
     private void OnChangeGems(int gems) {
 		diamondsValueText.text = GameData.Instance.Gems.ToString();
 		CheckStateEnaughMoneyIcon();

@@ -25,8 +25,8 @@ public class RoomToaster : MonoBehaviour {
         secondToast.AddForce(new Vector3(0, 5f, 0), ForceMode.Impulse);
         firstToast.AddTorque(new Vector3(-0.01f, 0, 0f), ForceMode.Impulse);
         secondToast.AddTorque(new Vector3(-0.01f, 0, 0f), ForceMode.Impulse);
-        // Yielding a bool only waits one frame; it does not wait for the toasts to fall.
-        yield return firstToast.velocity.y < 0 && secondToast.velocity.y < 0;
+        // Waits until both toasts are falling.
+        yield return new WaitUntil(() => firstToast.velocity.y < 0 && secondToast.velocity.y < 0);
         firstToast.gameObject.layer = LayerMask.NameToLayer("Default");
         secondToast.gameObject.layer = LayerMask.NameToLayer("Default");
     }

@@ -54,9 +54,11 @@ public class SettingsPanel : MonoBehaviour
     /// </summary>
     public void ForceHide()
     {
-        // Stops the show or hide coroutine so it cannot set isShow or isTweening again after this
-        // reset.
+        // Stops the show or hide coroutine and their tweens so they cannot set isShow or
+        // isTweening, or resize the panel, again after this reset.
         StopAllCoroutines();
+        settingsBg.DOKill();
+        soundButtonTransform.DOKill();
 
         isTweening = false;
         isShow = false;

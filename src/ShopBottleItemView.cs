@@ -196,6 +196,7 @@ public class ShopBottleItemView : MonoBehaviour, IPointerClickHandler
         {
             Destroy(modelObj);
             modelObj = null;
+            Destroy(modelMat);
             modelMat = null;
         }
 

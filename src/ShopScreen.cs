@@ -51,7 +51,7 @@ public class ShopScreen : WindowUI
 
     #region WindowUI functions
     /// <summary>
-    /// Subscribed for the window's lifetime; nothing shown here unsubscribes.
+    /// Subscribed for the window's lifetime; the gems handler is released at destroy.
     /// </summary>
     protected override void OnAwake()
     {
@@ -74,6 +74,11 @@ public class ShopScreen : WindowUI
         dynamicBuyItemsListPanel.onScrolled = ScrollerScrolledCallback;
         Debug.Log("商店OnStart==");
 
+    }
+
+    private void OnDestroy()
+    {
+        GameData.Instance.OnChangeGems -= OnChangeGems;
     }
 
     private void OnChangeGems(int gems)
@@ -292,7 +297,7 @@ public class ShopScreen : WindowUI
             }
 
 
-            if (qs[4].name == "RANDOM UNLOCK")
+            if (qs[i].name == "RANDOM UNLOCK")
             {
                 Debug.Log(qs[i].GetComponent<Text>().text);
             }

@@ -39,7 +39,7 @@ public class TweakableFloat : MonoBehaviour
 
      // Дополнительный вызов обратного вызова для инициализации изменений,
      // вызванных предустановленным значением и сохраненными настройками.
-     OnSliderChange( l_inputValue);
+     OnSliderChange( this.slider. value);
    }
 
    void OnSliderChange( float v) {

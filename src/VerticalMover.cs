@@ -38,7 +38,7 @@ public class VerticalMover : GenericInteractive {
             .OnUpdate(delegate {
                 // Follows the parent's current position, so the platform rides along if the parent
                 // moves.
-                body.MovePosition(transform.parent.position + new Vector3(0f, localY, 0f));
+                body.MovePosition(transform.parent.position + new Vector3(initLocalPos.x, localY, initLocalPos.z));
             });
     }
 

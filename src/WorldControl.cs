@@ -223,13 +223,13 @@ public class WorldControl : MonoBehaviour {
             var saves = Rooms[i].savePoints;
             int j = 0;
             // Picks the furthest save point behind the player; if the player is behind all of
-            // them, j ends at -1.
+            // them, j ends at -1 and the room's spawn point is used.
             for (j = saves.Length - 1; j >= 0; j--) {
                 if (BottleControl.Instance.transform.position.x > saves[j].position.x) {
                     break;
                 }
             }
-            LastCheckpoint = Rooms[i].savePoints[j].position;
+            LastCheckpoint = j >= 0 ? Rooms[i].savePoints[j].position : Rooms[i].SpawnPointPos;
         } else {
             LastCheckpoint = Rooms[i].SpawnPointPos;
         }

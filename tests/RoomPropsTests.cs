@@ -35,6 +35,8 @@ public class RoomPropsTests {
         Host.Step();
         Assert.False(toast.isKinematic);
         Assert.True(toast.transform.localPosition.y > start.y);
+        Scene.PlayUntil(() => toast.velocity.y < 0);
+        Host.Step();
         Assert.Equal(LayerMask.NameToLayer("Default"), toast.gameObject.layer);
 
         Bottle.Kick();
@@ -73,6 +75,16 @@ public class RoomPropsTests {
         Host.Run(1f);
         Assert.NotEqual(h0.x, horizontal.position.x);
         Assert.NotEqual(v0.y, vertical.position.y);
+        // A board set off its shelf keeps that offset across the axis it does not move along.
+        horizontal.localPosition = new Vector3(0f, 0.5f, 0.2f);
+        vertical.localPosition = new Vector3(0.3f, 0f, 0.2f);
+        horizontal.GetComponent<HorizontalMover>().Init();
+        vertical.GetComponent<VerticalMover>().Init();
+        Host.Run(0.5f);
+        Assert.Equal(0.5f, horizontal.localPosition.y, 4);
+        Assert.Equal(0.2f, horizontal.localPosition.z, 4);
+        Assert.Equal(0.3f, vertical.localPosition.x, 4);
+        Assert.Equal(0.2f, vertical.localPosition.z, 4);
         Assert.NotEqual(offset, tv.mainTextureOffset);
         Assert.InRange(plant.x, 8.5f, 9.5f);
         Assert.NotEqual(9f, plant.x);

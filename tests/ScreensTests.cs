@@ -30,6 +30,18 @@ public class ScreensTests {
     }
 
     [Fact]
+    public void ScreensOfAnUnloadedSceneNoLongerFollowTheGems() {
+        Scene.Load();
+        UIManager.ShowScreen(EScreenType.ShopScreen);
+        UIManager.ShowScreen(EScreenType.GameOverScreen);
+        var labels = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>(true).Where(t => t.name == "GemsValue").ToList();
+        Host.Clear();
+        GameData.Instance.AddGems(7);
+        Assert.Equal(3, labels.Count);
+        Assert.DoesNotContain(labels, l => l.text == "7");
+    }
+
+    [Fact]
     public void GdprOpensOnTheSelectPageOnceShownAndWarnsWithoutFullConsent() {
         Scene.Load(data => data.ConsentDialogShown = true);
         int finished = 0;

@@ -50,6 +50,18 @@ public class ShopTests {
     }
 
     [Fact]
+    public void TheOneShotVipFlagOpensTheShopOnItsLastPage() {
+        Scene.Load(data => data.IsNeedShowShopVip = true);
+        Scene.Click("ShopButton");
+        Host.Run(0.1f);
+        GameData.Instance.AddGems(1000);
+        Assert.False(GameData.Instance.IsNeedShowShopVip);
+        Assert.Equal("视频解锁", Scene.Find<Text>("ListTitleText").text);
+        Assert.False(RandomButton.gameObject.activeSelf);
+        Assert.Equal(new[] { 0.35f, 0.35f, 1f, 0.35f }, Enumerable.Range(1, 4).Select(i => Scene.Find<Image>("Dot" + i).color.a));
+    }
+
+    [Fact]
     public void ALockedGemBottleTapDoesNothingAndAnUnlockedOneBecomesCurrent() {
         OpenShop(0);
         Scene.Click("Bottle2(Clone)");

@@ -45,8 +45,13 @@ public class WorldTests {
         Scene.Load();
         var props = WorldControl.Instance.Rooms[1];
         bottle = BottleControl.Instance.transform;
-        bottle.position = props.savePoints[2].position - new Vector3(0.5f, 0f, 0f);
+        bottle.position = props.savePoints[1].position - new Vector3(0.5f, 0f, 0f);
         WorldControl.Instance.ReviveLevel();
-        Assert.Equal(WorldControl.Instance.Rooms[1].savePoints[1].position, WorldControl.Instance.LastCheckpoint);
+        Assert.Equal(WorldControl.Instance.Rooms[1].savePoints[0].position, WorldControl.Instance.LastCheckpoint);
+
+        // Past the spawn point but behind the room's first save point.
+        bottle.position = WorldControl.Instance.Rooms[1].savePoints[0].position - new Vector3(0.5f, 0f, 0f);
+        WorldControl.Instance.ReviveLevel();
+        Assert.Equal(WorldControl.Instance.Rooms[1].SpawnPointPos, WorldControl.Instance.LastCheckpoint);
     }
 }

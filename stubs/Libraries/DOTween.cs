@@ -217,6 +217,14 @@ namespace DG.Tweening
 
         public static void Remove(Tween tween) => tweens.Remove(tween);
 
+        public static int KillTarget(UnityEngine.Object target)
+        {
+            var killed = tweens.FindAll(t => t.hasTarget && ReferenceEquals(t.target, target));
+            foreach (var tween in killed)
+                tween.KillNow();
+            return killed.Count;
+        }
+
         static void Tick()
         {
             float dt = Time.deltaTime;
@@ -291,6 +299,9 @@ namespace DG.Tweening
     {
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
             => On(target, DOTween.To(() => target.localScale, v => target.localScale = v, endValue, duration));
+
+        // Kills the tweens started on this object, without completing them.
+        public static int DOKill(this Component target) => TweenManager.KillTarget(target);
 
         // A tween on a Unity object stops when the object is destroyed.
         internal static Tweener On(UnityEngine.Object target, Tweener tween)

@@ -203,6 +203,15 @@ namespace UnityEngine {
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
+    /// <summary>Yielded, it is run as a nested routine that waits a frame at a time until the condition holds.</summary>
+    public sealed class WaitUntil : IEnumerator {
+        readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+        public object Current => null;
+        public bool MoveNext() => !predicate();
+        public void Reset() { }
+    }
+
     public sealed class Coroutine : YieldInstruction {
         readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();

@@ -12,6 +12,8 @@ public class ShopTests {
 
     static Button RandomButton => Scene.Find<Button>("UnlockRandomButton");
 
+    static float[] DotAlphas => Enumerable.Range(1, 4).Select(i => Scene.Find<Image>("Dot" + i).color.a).ToArray();
+
     [Fact]
     public void RandomUnlockNeedsTheGemsAndALockedBottleOnThePage() {
         var shop = OpenShop(999);
@@ -46,7 +48,7 @@ public class ShopTests {
         Assert.False(gift.activeSelf);
         Assert.False(RandomButton.gameObject.activeSelf);
         Assert.Equal("视频解锁", Scene.Find<Text>("ListTitleText").text);
-        Assert.Equal(new[] { 0.35f, 0.35f, 1f, 0.35f }, Enumerable.Range(1, 4).Select(i => Scene.Find<Image>("Dot" + i).color.a));
+        Assert.Equal(new[] { 0.35f, 0.35f, 1f, 0.35f }, DotAlphas);
     }
 
     [Fact]
@@ -58,7 +60,7 @@ public class ShopTests {
         Assert.False(GameData.Instance.IsNeedShowShopVip);
         Assert.Equal("视频解锁", Scene.Find<Text>("ListTitleText").text);
         Assert.False(RandomButton.gameObject.activeSelf);
-        Assert.Equal(new[] { 0.35f, 0.35f, 1f, 0.35f }, Enumerable.Range(1, 4).Select(i => Scene.Find<Image>("Dot" + i).color.a));
+        Assert.Equal(new[] { 0.35f, 0.35f, 1f, 0.35f }, DotAlphas);
     }
 
     [Fact]

@@ -87,9 +87,10 @@ public class MainMenuUI : WindowUI {
 	/// </summary>
 	public void OnPlayClick() {
 		GameManager.Instance.StartGame();
-		AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject jo = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-		jo.Call("BannerBottom");
+		using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaObject jo = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
+			jo.Call("BannerBottom");
+		}
 	}
 
 	public void OnShopBtnClick() {

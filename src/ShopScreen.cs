@@ -130,9 +130,11 @@ public class ShopScreen : WindowUI
     /// </summary>
     public void OnGiftAdsBtnClick()
     {
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");//游戏程序中已经有此类的实例
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"); //游戏程序中已经有此实例
-        jo.Call("isVideo");
+        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))//游戏程序中已经有此类的实例
+        using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity")) //游戏程序中已经有此实例
+        {
+            jo.Call("isVideo");
+        }
     }
     /// <summary>
     /// Unlock is saved before gems are deducted; nothing happens when no bottle qualifies, so gems

@@ -40,17 +40,20 @@ public class UVNoise : MonoBehaviour {
         }
     }
 
+    private void OnDestroy() {
+        Destroy(mat);
+    }
+
     IEnumerator doNoise() {
         while (true) {
-            smX += smoothScroll.x * Time.deltaTime;
-            smY += smoothScroll.y * Time.deltaTime;
+            smX += smoothScroll.x * frameDelay;
+            smY += smoothScroll.y * frameDelay;
             // Wraps the scroll into the range (-1, 1) so the float does not grow without bound.
             smX = smX % 1;
             smY = smY % 1;
             var rnd = uvRand * Random.Range(0f, 1f);
             mat.mainTextureOffset = new Vector2(smX, smY) + rnd;
-            // Scroll uses Time.deltaTime of a single frame, but steps come frameDelay apart, so
-            // the actual scroll is slower than smoothScroll.
+            // Steps come frameDelay apart, so each step scrolls by frameDelay's worth of smoothScroll.
             yield return new WaitForSeconds(frameDelay);
         }
     }

@@ -103,7 +103,7 @@ namespace UnityEngine {
     }
 
     /// <summary>The game's Android side. Each call is printed with its arguments; nothing is played or answered.</summary>
-    public class AndroidJavaObject {
+    public class AndroidJavaObject : IDisposable {
         protected readonly string className;
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
@@ -112,6 +112,9 @@ namespace UnityEngine {
 
         public T GetStatic<T>(string fieldName) where T : AndroidJavaObject =>
             (T)Activator.CreateInstance(typeof(T), className + "." + fieldName, new object[0]);
+
+        /// <summary>No Java reference is held here, so there is nothing to release.</summary>
+        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject {

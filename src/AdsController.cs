@@ -19,9 +19,10 @@ public class AdsController : MonoBehaviour {
         if (GameData.Instance.NoAds || GameData.Instance.IsVip || !GameSettings.Instance.BannerEnabled) {
             return;
         }
-        AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        jo.Call("BannerBottom");
+        using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject jo = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
+            jo.Call("BannerBottom");
+        }
     }
 
     /// <summary>

@@ -33,9 +33,10 @@ public class GameOverUI : WindowUI, IPointerClickHandler {
 		// The button only asks the Android activity via isVideo; the reward itself comes back
 		// through RewardVideoCompleted.
 		btnReward.onClick.AddListener(() => {
-            AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject jo = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        	jo.Call("isVideo");
+            using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			using (AndroidJavaObject jo = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
+        		jo.Call("isVideo");
+			}
 		});
 
 		// Subscribed once and removed at destroy, so the label keeps updating while hidden.
@@ -153,16 +154,18 @@ public class GameOverUI : WindowUI, IPointerClickHandler {
 	}
 
 	private void sc(){
-		AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject jo = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-		//传本对象的名字过去
-		jo.Call("showVideo",this.transform.name);
+		using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaObject jo = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
+			//传本对象的名字过去
+			jo.Call("showVideo",this.transform.name);
+		}
 		
 	}
 	private void sd(){
-		AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject jo = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaObject jo = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
 			//传本对象的名字过去
 			jo.Call("isVideo",this.transform.name);
+		}
 	}
 }

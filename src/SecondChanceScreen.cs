@@ -74,9 +74,11 @@ public class SecondChanceScreen : WindowUI
         Debug.Log("[SecondChanceScreen::OnSecondChanceClick] Second chance");
         // Calls the Android activity's isVideo method through JNI; this only works on an Android
         // player.
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        jo.Call("isVideo");
+        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            jo.Call("isVideo");
+        }
     }
 
     public void OnNoThanksBtnClick()

@@ -153,7 +153,7 @@ public class GameOverUI : WindowUI, IPointerClickHandler {
 		flyingGems.Show();
 	}
 
-	private void sc(){
+	private void CallShowVideo(){
 		using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		using (AndroidJavaObject jo = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
 			//传本对象的名字过去
@@ -161,7 +161,7 @@ public class GameOverUI : WindowUI, IPointerClickHandler {
 		}
 		
 	}
-	private void sd(){
+	private void CallIsVideo(){
 		using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		using (AndroidJavaObject jo = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
 			//传本对象的名字过去

@@ -25,13 +25,13 @@ public class RigidBodyInfoUI : MonoBehaviour
    }
 
    void Update() {
-     string l_s1 = "avZ:" + body.angularVelocity.z + "\n";
+     string l_info = "avZ:" + body.angularVelocity.z + "\n";
 
      // The Z angle is negated before wrapping, so the readout runs the opposite way to Unity's Z
      // rotation.
-     l_s1 = l_s1+  "naZ:" + NormalizeAndClapAngle(-body.rotation.eulerAngles.z   )+ "\n";
-     l_s1 = l_s1+  "vY:" + body.velocity.y;
+     l_info = l_info+  "naZ:" + NormalizeAndClapAngle(-body.rotation.eulerAngles.z   )+ "\n";
+     l_info = l_info+  "vY:" + body.velocity.y;
 
-     label.text = l_s1;
+     label.text = l_info;
    }   
 }

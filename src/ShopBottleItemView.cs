@@ -60,72 +60,72 @@ public class ShopBottleItemView : MonoBehaviour, IPointerClickHandler
     /// </summary>
     private void Start()
     {
-        Transform[] qs = this.transform.GetComponentsInChildren<Transform>();
-        for (int i = 0; i < qs.Length; i++)
+        Transform[] transforms = this.transform.GetComponentsInChildren<Transform>();
+        for (int i = 0; i < transforms.Length; i++)
         {
-            Debug.Log("单个瓶子=" + qs[i].name + "=i=" + i);
-            if (qs[i].name == "Title")
+            Debug.Log("单个瓶子=" + transforms[i].name + "=i=" + i);
+            if (transforms[i].name == "Title")
             {
-                Debug.Log(qs[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
             }
             
-            if (qs[i].name == "Text")
+            if (transforms[i].name == "Text")
             {
-                Debug.Log(qs[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
             }
 
-            if (qs[i].name == "text")
+            if (transforms[i].name == "text")
             {
-                Debug.Log(qs[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
             }
                  
                 
         }
-        Transform[] pt = this.transform.parent.parent.parent.parent.parent.parent.transform.GetComponentsInChildren<Transform>();
-        for (int i = 0; i < pt.Length; i++)
+        Transform[] parentTransforms = this.transform.parent.parent.parent.parent.parent.parent.transform.GetComponentsInChildren<Transform>();
+        for (int i = 0; i < parentTransforms.Length; i++)
         {
-            Debug.Log("父节点=" + pt[i].name + "=i=" + i);
+            Debug.Log("父节点=" + parentTransforms[i].name + "=i=" + i);
 
-            if (pt[i].name == "Title")
+            if (parentTransforms[i].name == "Title")
             {
-                Debug.Log(pt[i].GetComponent<Text>().text);
+                Debug.Log(parentTransforms[i].GetComponent<Text>().text);
             }
             
             
-            if(pt[i].name=="Text")
+            if(parentTransforms[i].name=="Text")
             {
-                Debug.Log(pt[i].GetComponent<Text>().text);
-                pt[i].gameObject.SetActive(false);
-                if (pt[i].GetComponent<Text>().text.StartsWith("RANDOM", StringComparison.Ordinal))
+                Debug.Log(parentTransforms[i].GetComponent<Text>().text);
+                parentTransforms[i].gameObject.SetActive(false);
+                if (parentTransforms[i].GetComponent<Text>().text.StartsWith("RANDOM", StringComparison.Ordinal))
                 {
-                    pt[i].GetComponent<Text>().text = "随机抽取";
+                    parentTransforms[i].GetComponent<Text>().text = "随机抽取";
                 }
                    
             }
             
             
 
-            if (pt[i].name == "Text")
+            if (parentTransforms[i].name == "Text")
             {
-                Debug.Log(pt[i].GetComponent<Text>().text);
-                if (pt[i].GetComponent<Text>().text == "BOTTLES")
+                Debug.Log(parentTransforms[i].GetComponent<Text>().text);
+                if (parentTransforms[i].GetComponent<Text>().text == "BOTTLES")
                 {
-                    pt[i].gameObject.SetActive(false);
+                    parentTransforms[i].gameObject.SetActive(false);
                 }
                    
             }
                     
             
-            if (pt[i].name == "text")
+            if (parentTransforms[i].name == "text")
             {
-                Debug.Log(pt[i].GetComponent<Text>().text);
+                Debug.Log(parentTransforms[i].GetComponent<Text>().text);
             }
 
                 
-            if (pt[i].name == "Dot4")
+            if (parentTransforms[i].name == "Dot4")
             {
                 
-                pt[i].gameObject.SetActive(false);
+                parentTransforms[i].gameObject.SetActive(false);
             }
         }
 

@@ -163,10 +163,10 @@ public class ShopScreen : WindowUI
 
     private void FillBuyScrollList()
     {
-        var fCurrencyBottleDataList = bottlesSettings.bottleList.FindAll(x => x.groupType == EBottleGroupType.ForCurrency);
+        var forCurrencyBottleDataList = bottlesSettings.bottleList.FindAll(x => x.groupType == EBottleGroupType.ForCurrency);
         var forAdsBottleDataList = bottlesSettings.bottleList.FindAll(x => x.groupType == EBottleGroupType.ForAds);
 
-        dynamicBuyItemsListPanel.UpdateList(fCurrencyBottleDataList, forAdsBottleDataList, bottlesSettings.premiumBottleList);
+        dynamicBuyItemsListPanel.UpdateList(forCurrencyBottleDataList, forAdsBottleDataList, bottlesSettings.premiumBottleList);
         dynamicBuyItemsListPanel.onBottleClick = OnBottleClick;
     }
 
@@ -266,42 +266,42 @@ public class ShopScreen : WindowUI
     {
 
         Debug.Log("商店start=" );
-        Transform[] qs = this.transform.GetComponentsInChildren<Transform>();
-        for (int i = 0; i < qs.Length; i++)
+        Transform[] transforms = this.transform.GetComponentsInChildren<Transform>();
+        for (int i = 0; i < transforms.Length; i++)
         {
             
-            Debug.Log("商店主页=" + qs[i].name + "=i=" + i);
-            if (qs[i].name == "Title")
+            Debug.Log("商店主页=" + transforms[i].name + "=i=" + i);
+            if (transforms[i].name == "Title")
             {
-                Debug.Log(qs[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
             }
                 
 
             
-            if (qs[i].name == "Text")
+            if (transforms[i].name == "Text")
             {
-                Debug.Log(qs[i].GetComponent<Text>().text);
-                if (qs[i].GetComponent<Text>().text == "BOTTLES")
+                Debug.Log(transforms[i].GetComponent<Text>().text);
+                if (transforms[i].GetComponent<Text>().text == "BOTTLES")
                 {
-                    qs[i].GetComponent<Text>().text = "瓶子";
+                    transforms[i].GetComponent<Text>().text = "瓶子";
                 }
 
-                if (qs[i].GetComponent<Text>().text.StartsWith("RANDOM", System.StringComparison.Ordinal))
+                if (transforms[i].GetComponent<Text>().text.StartsWith("RANDOM", System.StringComparison.Ordinal))
                 {
-                    qs[i].GetComponent<Text>().text = "随机抽取";
+                    transforms[i].GetComponent<Text>().text = "随机抽取";
                 }
                 
             }
 
-            if (qs[i].name == "text")
+            if (transforms[i].name == "text")
             {
-                Debug.Log(qs[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
             }
 
 
-            if (qs[i].name == "RANDOM UNLOCK")
+            if (transforms[i].name == "RANDOM UNLOCK")
             {
-                Debug.Log(qs[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
             }
         }
     }

@@ -85,8 +85,8 @@ public class WorldControl : MonoBehaviour {
         Title.position = new Vector3(spawnPosition.x + 1, Title.position.y, Title.position.z);
     }
 
-    void AddRoomWithoutPool(Transform g) {
-        var roomDef = g.GetComponent<RoomDef>();
+    void AddRoomWithoutPool(Transform room) {
+        var roomDef = room.GetComponent<RoomDef>();
         roomDef.PlaceOnPosition(lastSpawnedPosition);
         lastSpawnedPosition = roomDef.EndPointPos; //Write last spawned position.
         // The first room (empty start room) is left as is, the second hides its spawn point, all

@@ -207,9 +207,7 @@ public class MainMenuUI : WindowUI {
             return;
         }
 
-		bool isVip = GameData.Instance.IsVip;
-
-		// Both objects end up hidden whichever branch runs.
+		// Both objects end up hidden.
 		vipCheckmarkRoot.SetActive(false);
 		vipBtnRoot.SetActive(false);
 	}
@@ -232,7 +230,6 @@ public class MainMenuUI : WindowUI {
     }
 
     private void UpdateVipModeButton() {
-        bool isVip = GameData.Instance.IsVip;
         // Both VIP mode buttons are always hidden, whatever the VIP state.
         vipModeDisabledBtn.SetActive(false);
         vipModeEnabledBtn.SetActive(false);

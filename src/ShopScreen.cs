@@ -93,7 +93,7 @@ public class ShopScreen : WindowUI
     /// </summary>
     private void CheckUnlockRandomButtonState()
     {
-        if (GameData.Instance.Gems < 1000 || !dynamicBuyItemsListPanel.CanGetRandomBottleForUnlock())
+        if (GameData.Instance.Gems < Constants.SHP_MONEY_FOR_RANDOM_UNLOCK || !dynamicBuyItemsListPanel.CanGetRandomBottleForUnlock())
         {
             unlockRandomButton.interactable = false;
             unlockRandomButtonDisable.SetActive(true);
@@ -146,7 +146,7 @@ public class ShopScreen : WindowUI
         if (type != EBottleType.BottleDefault)
         {
             GameData.Instance.SetIsUnlockedBottle(type, true);
-            GameData.Instance.DeductGems(1000);
+            GameData.Instance.DeductGems(Constants.SHP_MONEY_FOR_RANDOM_UNLOCK);
             GameData.Instance.Save();
             dynamicBuyItemsListPanel.UpdateBottle(type);
         }

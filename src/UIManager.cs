@@ -91,7 +91,7 @@ public class UIManager : MonoBehaviour{
             Debug.LogFormat(Screen.currentResolution.ToString());
             Debug.LogFormat(Screen.width.ToString() + "   " + Screen.height.ToString());
             // Example: 1080x2340 portrait gives 2340 / 1080 = 2.17.
-            currentAspectRatio = (float)Screen.height / (float)Screen.width;
+            currentAspectRatio = (float)Screen.height / Screen.width;
         }
     }
 

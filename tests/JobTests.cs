@@ -3,10 +3,10 @@ using Firebase.RemoteConfig;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job (J1 to J12 of the scope), through the start as the game joins it.</summary>
+/// <summary>One test a job, through the start as the game joins it.</summary>
 public class JobTests {
     [Fact]
-    public void J1_StartMakesTheSaveShowsTheMenuAndLoadsTheSaveBack() {
+    public void StartMakesTheSaveShowsTheMenuAndLoadsTheSaveBack() {
         var save = Start.NewSave();
         var first = Start.Screens(Start.Run(save, "screen\n"))[0];
         Assert.Contains("text GemsValue: 0", first);
@@ -21,7 +21,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J2_SettingsPanelOpensSoundMutesAndPanelCloses() {
+    public void SettingsPanelOpensSoundMutesAndPanelCloses() {
         var save = Start.NewSave();
         var output = Start.Run(save, "click SettingsButton\nclick SettingsButton\nwait 0.3\nscreen\nclick SoundButton\nscreen\n" +
             "click SettingsButton\nwait 0.5\nscreen\nsend MainMenuScreen(Clone) OnVibroBtnClick\nsend MainMenuScreen(Clone) OnRestorePutchaseBtnClick\n");
@@ -37,7 +37,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J3_TapsCarryTheBottleToTheFinishAndTheNextLevel() {
+    public void TapsCarryTheBottleToTheFinishAndTheNextLevel() {
         var save = Start.NewSave();
         var output = Start.Run(save, Start.Play + "screen\n" + Start.Jump + "screen\n" + string.Concat(Enumerable.Repeat(Start.Jump, 4)) +
             Start.DoubleJumpToFinish + "screen\ntap\nclick PlayButton\nscreen\n");
@@ -52,7 +52,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J4_AFallOffersASecondChanceAndTheVideoRevivesAtTheCheckpoint() {
+    public void AFallOffersASecondChanceAndTheVideoRevivesAtTheCheckpoint() {
         var output = Start.Run(Start.NewSave(), Start.FallLevel1 + "screen\nwait 1\nscreen\nclick SecondChanceButton\n" +
             "send SecondChanceScreen(Clone) RewardVideoCompleted\nscreen\n");
         var screens = Start.Screens(output);
@@ -67,7 +67,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J5_TheGameOverRewardVideoAddsAHundredGems() {
+    public void TheGameOverRewardVideoAddsAHundredGems() {
         var output = Start.Run(Start.NewSave(), Start.WinLevel1 + "click RewardButton\nsend GameOverScreen(Clone) RewardVideoCompleted\nscreen\n");
         Assert.Contains("currentActivity.isVideo()", output);
         Assert.Contains("[Particles] Coins emit 50", output);
@@ -75,7 +75,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J6_ShopUnlocksAndSelectsBottles() {
+    public void ShopUnlocksAndSelectsBottles() {
         var save = Start.NewSave();
         var earn = string.Concat(Enumerable.Repeat("send ShopScreen(Clone) RewardVideoCompleted\n", 10));
         var output = Start.Run(save, "send AdsController RewardVideoLoaded\nclick ShopButton\nscreen\n" + earn + "screen\nclick UnlockRandomButton\n" +
@@ -98,7 +98,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J7_TheStoreAnswersUnpaidSoTheWaitingScreenHidesAndAdsStay() {
+    public void TheStoreAnswersUnpaidSoTheWaitingScreenHidesAndAdsStay() {
         var save = Start.NewSave();
         var output = Start.Run(save, "send MainMenuScreen(Clone) OnNoAdsBtnClick\nscreen\n");
         Assert.Contains("[Store] purchase remove_ads", output);
@@ -108,7 +108,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J8_ConsentIsSavedAndTheBannerIsGone() {
+    public void ConsentIsSavedAndTheBannerIsGone() {
         var save = Start.NewSave();
         var output = Start.Run(save, "click GdprBanner\nscreen\nclick LearnMoreButton\nclick ChooseButton\nclick AnalyticsToggle\n" +
             "click AdvertisingToggle\nclick ApplyButton\nscreen\n");
@@ -123,7 +123,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J9_PropsOfTheFirstLevelReactToTheBottle() {
+    public void PropsOfTheFirstLevelReactToTheBottle() {
         var output = Start.Run(Start.NewSave(), Start.WinLevel1 + "wait 2\n");
         foreach (var line in new[] { "play bell", "play light_on", "GateTrigger trigger onCollide", "LoudspeakerFloor trigger Loudspeaker",
                      "play loudspeaker", "Candies play", "Candies stop", "PadFloor trigger onCollide" })
@@ -132,7 +132,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J10_TweakSlidersFeedTheBottleAndKeepTheirValues() {
+    public void TweakSlidersFeedTheBottleAndKeepTheirValues() {
         Scene.Load();
         var bottle = BottleControl.Instance;
         var tweaks = Scene.Find<BottleTweaks>();
@@ -153,7 +153,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J11_BackQuitsAndLinksOpen() {
+    public void BackQuitsAndLinksOpen() {
         var output = Start.Run(Start.NewSave(), "click GdprBanner\nclick LearnMoreButton\nclick PolicyLink\nsend MainMenuScreen(Clone) OnVipBtnClick\n" +
             "click PrivacyPolicyButton\nclick TermsButton\nkey escape\nscreen\n");
         Assert.Contains("GameNameReplacer.Awake=文本=Welcome to Bottle Rooms!", output);
@@ -163,7 +163,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J12_PublicCalls() {
+    public void PublicCalls() {
         Scene.Load(data => data.AnalyticsConsent = false);
         var dir = Directory.CreateTempSubdirectory().FullName;
         Directory.CreateDirectory(Path.Combine(dir, "Assets", "Resources"));
